@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class HideMeText : MonoBehaviour {
+    public float timeToHide;
+    // Use this for initialization
+    void Start () {
+        // Hides the object after timeToHide seconds. Once it is inactive, the repeat no longer
+        // fires.
+        InvokeRepeating("HidetheText",timeToHide,timeToHide);
+		
+	}
+    void HidetheText()
+    {
+        gameObject.SetActive(false);
+    }
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder component with empty callbacks.
+/// </summary>
+public class LevelController : MonoBehaviour {
+
+    // Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+    void Mission1()
+    {
+
+    }
+
+}
