@@ -35,6 +35,9 @@ public class GameController : MonoBehaviour {
     /// and sets timeScale back to 1.
     /// </summary>
     void Start () {
+        // This must run before anything reads LoadedLevel or the saved level key, because it seeds
+        // the key with 1 when it is missing. It also starts the saved level.
+        SpawningLevel();
 		if(PlayerPrefs.GetInt(PP.LevelToLoadPrefs) == 1)
         {
             Time.timeScale = 0;
@@ -44,9 +47,6 @@ public class GameController : MonoBehaviour {
         gameWinlose = false;
         Invoke("hideBanner", .5f);
         AudioListener.volume = 1;
-        // This must run before anything reads LoadedLevel, because it seeds the saved level key
-        // with 1 when the key is missing.
-        SpawningLevel();
         // Display statuses 0 and 1 hide the health and revive reward buttons and show the plain
         // next button instead.
         if (AdManager.displayStatus == 0 || AdManager.displayStatus == 1)
@@ -220,7 +220,8 @@ public class GameController : MonoBehaviour {
         tutorialPanel.SetActive(false);
     }
     /// <summary>
-    /// Leaves an existing saved level untouched and only writes 1 when no value has been saved yet.
+    /// Leaves an existing saved level untouched and only writes 1 when no value has been saved yet,
+    /// then activates that level's object.
     /// </summary>
     void SpawningLevel()
     {
@@ -233,6 +234,7 @@ public class GameController : MonoBehaviour {
             PlayerPrefs.SetInt(PP.LevelToLoadPrefs, 1);
         }
         LoadedLevel = PlayerPrefs.GetInt(PP.LevelToLoadPrefs);
+        levels[LoadedLevel - 1].SetActive(true);
     }
     /// <summary>
     /// The Escape key (Android back) pauses the game the same way as the "pause" button.
@@ -270,6 +272,35 @@ public class GameController : MonoBehaviour {
         winPanel.SetActive(true);
         Time.timeScale = 0;
 	}
+
+    /// <summary>
+    /// A win counter has finished: the next one of winningTexts starts counting.
+    /// </summary>
+    void assigningText()
+    {
+        textCounter++;
+        if (textCounter < winningTexts.Length)
+        {
+            winningTexts[textCounter].gameObject.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// A lose counter has finished: the next one of loseTexts starts counting. After the last,
+    /// textCounter starts over, so that the win counters still run from their first after a revive.
+    /// </summary>
+    void assigningLoseText()
+    {
+        textCounter++;
+        if (textCounter < loseTexts.Length)
+        {
+            loseTexts[textCounter].gameObject.SetActive(true);
+        }
+        else
+        {
+            textCounter = 0;
+        }
+    }
 
     void savingPrefs()
     {
