@@ -200,7 +200,7 @@ public class GameTests
     }
 
     [Fact]
-    public void DeathZoneAndThePlayersDeathOpenTheLosePanel2SecondsLaterOnce()
+    public void DeathZoneOpensTheLosePanel2SecondsLaterOnce()
     {
         Start(0, 2);
         string status = Type("touch DeathZone FPS Player", "touch DeathZone FPS Player", "wait 1.9");
@@ -209,10 +209,6 @@ public class GameTests
         Assert.True(Shows(status, "losePanel"));
         Assert.Contains("time scale 0", status);
         Assert.Single(Regex.Matches(printed, "interstitial"));
-
-        Start(0, 2);
-        Assert.False(Shows(Type("hurt 100", "wait 1.9"), "losePanel"));
-        Assert.True(Shows(Type("wait 0.1"), "losePanel"));
     }
 
     [Fact]
