@@ -273,7 +273,8 @@ public class Level2 : MonoBehaviour
     }
     /// <summary>
     /// Unlike the other spawn loops, the counter advances only after a spawn. The loop stops once
-    /// the spawn quota is used up.
+    /// the spawn quota is used up or the pass has covered every spawn point; the next kill of the
+    /// last live zombie then starts the next refill.
     /// </summary>
     void reGeneratingZombies()
     {
@@ -306,6 +307,11 @@ public class Level2 : MonoBehaviour
                 CancelInvoke("reGeneratingZombies");
                 zombieGeneratingCounter = 1;
             }
+        }
+        else
+        {
+            CancelInvoke("reGeneratingZombies");
+            zombieGeneratingCounter = 1;
         }
     }
     void Update()
