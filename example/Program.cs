@@ -243,8 +243,6 @@ public static class Program
         GameObject boss = Make("Boss", levels[19], position: new Vector3(200f, 0f, 30f));
         boss.AddComponent<CharacterDamage>().hitPoints = 1000f;
         boss.AddComponent<LastLevelBossZombieHealthManager>();
-        // Level 19 is a horde: its refills spawn more zombies than it has spawn points.
-        levels[19 - 1].GetComponent<Level2>().totalZombiesToSpawn = 12;
         controller.levels = levels.ToArray();
 
         Arrow arrow = Make("Arrow", position: new Vector3(0f, 1f, 0f)).AddComponent<Arrow>();

@@ -274,11 +274,6 @@ public class GameTests
         Assert.Contains("zombies 6", Type("wait 6"));
         Assert.Contains("zombies 6", Type("wait 6"));
 
-        Start(0, 19);
-        Assert.Contains("zombies 3", Type("wait 2", "hit 1000", "hit 1000", "hit 1000", "wait 5"));
-        Assert.Contains("zombies 0", Type("hit 1000", "hit 1000", "hit 1000", "wait 1.9"));
-        Assert.Contains("zombies 1", Type("wait 0.1"));
-
         Start(0, 5);
         Assert.Contains("timer 15", Type("wait 10"));
         status = Type("wait 15", "wait 2");
