@@ -189,7 +189,7 @@ public class Level2 : MonoBehaviour
                 {
                     zombieCategoryToGenerate = 1;
                 }
-                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity) as GameObject;
+                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity);
                 generatedZombieGameObject.transform.rotation = zombiePositions[zombieGeneratingCounter].transform.rotation;
                 // Every spawned zombie's hit points are overwritten with this level's
                 // enemyZombieHealth.
@@ -223,7 +223,7 @@ public class Level2 : MonoBehaviour
                 {
                     zombieCategoryToGenerate = 1;
                 }
-                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity) as GameObject;
+                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity);
                 generatedZombieGameObject.transform.rotation = zombiePositions[zombieGeneratingCounter].transform.rotation;
                 generatedZombieGameObject.gameObject.GetComponent<CharacterDamage>().hitPoints = enemyZombieHealth;
                 zombiesRemainingToSpawn--;
@@ -293,7 +293,7 @@ public class Level2 : MonoBehaviour
                     zombieCategoryToGenerate = 1;
                 }
 
-                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity) as GameObject;
+                GameObject generatedZombieGameObject = Instantiate(zombiePrefabs[zombieCategoryToGenerate], zombiePositions[zombieGeneratingCounter].transform.position, Quaternion.identity);
                 generatedZombieGameObject.transform.rotation = zombiePositions[zombieGeneratingCounter].transform.rotation;
                 generatedZombieGameObject.gameObject.GetComponent<CharacterDamage>().hitPoints = enemyZombieHealth;
                 zombiesRemainingToSpawn--;
@@ -318,7 +318,7 @@ public class Level2 : MonoBehaviour
     {
         if (startTimer)
         {
-            // Convert.ToInt32 rounds to the nearest even number, so the display shows 3 when 2.5 s
+            // Convert.ToInt32 rounds to the nearest even number, so the display shows 2 when 2.5 s
             // are left.
             CountDownTime -= Time.deltaTime;
             showingTimeInteger = System.Convert.ToInt32(CountDownTime);
