@@ -19,8 +19,7 @@ public class LastLevelBossZombieHealthManager : MonoBehaviour {
     void calculatingRemainingHealth()
     {
         hitPoints = gameObject.GetComponent<CharacterDamage>().hitPoints;
-        float convertedValue = (hitPoints / totalHealth);
-        bossZombieHealthBar.fillAmount= convertedValue;
+        bossZombieHealthBar.fillAmount = hitPoints / totalHealth;
     }
 	// Update is called once per frame
 	void Update () {
