@@ -157,7 +157,7 @@ public class GameController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows the tip and its background for one real-time-scaled second. If timeScale is 0,
+    /// Shows the tip and its background for one second of scaled time. If timeScale is 0,
     /// WaitForSeconds does not advance and the tip stays visible until time resumes.
     /// </summary>
     IEnumerator ChangeTips(GameObject obj)
@@ -304,7 +304,7 @@ public class GameController : MonoBehaviour {
 
     void savingPrefs()
     {
-        int ii = GameObject.FindGameObjectWithTag("MC").gameObject.GetComponent<Level2>().totalZombiesToSpawn;
+        int totalZombiesToSpawn = GameObject.FindGameObjectWithTag("MC").gameObject.GetComponent<Level2>().totalZombiesToSpawn;
     }
 	public void ShowGameLoseDialogue()
 	{
