@@ -11,8 +11,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, through the example's scene "game", typed as a player types; then the rules
-/// that the job rests on.
+/// One test for each thing that the example's scene "game" lets a player do, typed as a player
+/// types; then the rules that it rests on.
 /// </summary>
 public class GameTests
 {
